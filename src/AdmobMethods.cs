@@ -153,7 +153,7 @@ public class AdmobMethods : BasicAdNetwork {
 		return false;
 	}
 		
-	public void HideBanner() {
+	public override void HideBannerAd() {
 		if (bannerView != null) {
 			bannerView.Hide ();
 		}

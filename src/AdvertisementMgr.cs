@@ -169,6 +169,7 @@ public class AdvertisementMgr : MonoBehaviour {
 	}
 
 	void Start () {
+		StartCoroutine(LoadGameConfig());
 	}
 	
 	// Update is called once per frame
@@ -395,6 +396,7 @@ public class AdvertisementMgr : MonoBehaviour {
 	}
 
 	public void Schedule(float delay, Task task) {
+		StartCoroutine(DoTask(task, delay));
 	}
 
 	IEnumerator DoTask(Task task, float delay) {
@@ -403,17 +405,17 @@ public class AdvertisementMgr : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the presence of the key counts in IsAdsRemoved. The stored value is never read.
+	/// Stores the value, which IsAdsRemoved reads back.
 	/// </summary>
 	public void SetRemoveAds(bool value) {
-		PlayerPrefs.SetInt("RemoveAds", 1);
+		PlayerPrefs.SetInt("RemoveAds", value ? 1 : 0);
 		if (value) {
 			HideBannerAd();
 		}
 	}
 
 	public bool IsAdsRemoved() {
-		return PlayerPrefs.HasKey("RemoveAds");
+		return PlayerPrefs.GetInt("RemoveAds") == 1;
 	}
 	#endregion
 }
