@@ -1,6 +1,6 @@
 // Stand-in for the ByteDance ad SDK (ByteDance.Union): an ad service that can't be reached here. Only
 // the members ByteDanceMethod calls; a load succeeds unless the network is down
-// (Application.internetReachability), and each loaded ad object is shown once.
+// (Application.internetReachability) and gives a new ad object, whose video plays to its end.
 using UnityEngine;
 
 namespace ByteDance.Union {
