@@ -45,7 +45,7 @@ namespace UnityEngine {
 	}
 
 	public class GameObject : Object {
-		internal readonly List<Component> components = new List<Component>();
+		readonly List<Component> components = new List<Component>();
 		public bool activeSelf { get; private set; } = true;
 		public Transform transform { get; private set; }
 
