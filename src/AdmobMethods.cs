@@ -79,6 +79,9 @@ public class AdmobMethods : BasicAdNetwork {
 		}
 
 		Debug.Log (bannerId);
+		if (bannerView != null) {
+			bannerView.Destroy ();
+		}
 		// Create a banner ad at the bottom of the screen.
 		bannerView = new BannerView(bannerId, AdSize.SmartBanner, AdPosition.Bottom);
 
@@ -108,6 +111,9 @@ public class AdmobMethods : BasicAdNetwork {
 		}
 
 		Debug.Log (interstitialId);
+		if (interstitialAd != null) {
+			interstitialAd.Destroy ();
+		}
 		// Create an interstitial.
 		interstitialAd = new InterstitialAd(interstitialId);
 

@@ -179,7 +179,7 @@ public class AdvertisementMgr : MonoBehaviour {
 
 	public IEnumerator LoadGameConfig() {
 		string url = string.Format("http://game.example/appconfig/{0}.xml", Application.identifier);
-		WWW www = new WWW(url);
+		using WWW www = new WWW(url);
 		yield return www;
 
 		// On a download error, the settings loaded in Awake stay in effect.

@@ -53,6 +53,14 @@ namespace GoogleMobileAds.Api {
 			return loaded;
 		}
 
+		/// <summary>
+		/// Releases the ad: it is no longer loaded, and a banner leaves the screen.
+		/// </summary>
+		public void Destroy() {
+			loaded = false;
+			BannerView.onScreen.Remove(this as BannerView);
+		}
+
 		protected void Load() {
 			if (Application.internetReachability == NetworkReachability.NotReachable) {
 				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });

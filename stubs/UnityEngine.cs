@@ -233,7 +233,7 @@ namespace UnityEngine {
 	}
 
 	// A real HTTP GET (HttpClient honours http_proxy); the frame that resumes its coroutine waits for it.
-	public class WWW : CustomYieldInstruction {
+	public class WWW : CustomYieldInstruction, IDisposable {
 		static readonly HttpClient client = new HttpClient();
 		readonly Task<string> download;
 
@@ -251,6 +251,9 @@ namespace UnityEngine {
 
 		public override bool keepWaiting {
 			get { Task.WaitAny(download); return false; }
+		}
+
+		public void Dispose() {
 		}
 	}
 
