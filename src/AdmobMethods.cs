@@ -208,7 +208,7 @@ public class AdmobMethods : BasicAdNetwork {
 		Debug.Log("HandleFailedToReceiveAd event received with message: " +
 			args.Message);
 		// Handle the ad failed to load event.
-		AdvertisementMgr.Instance.Schedule(10.0f, delegate { RequestBanner(); });
+		AdvertisementMgr.Instance.Schedule(RELOAD_AD_DELAY, delegate { RequestBanner(); });
 	}
 
 	public void HandleAdOpened(object sender, System.EventArgs args) {
@@ -234,7 +234,7 @@ public class AdmobMethods : BasicAdNetwork {
 			args.Message);
 
 		// Handle the ad failed to load event.
-		AdvertisementMgr.Instance.Schedule(10.0f, delegate { RequestInterstitial(); });
+		AdvertisementMgr.Instance.Schedule(RELOAD_AD_DELAY, delegate { RequestInterstitial(); });
 	}
 
 	public void HandleInterstitialOpened(object sender, System.EventArgs args) {
@@ -266,7 +266,7 @@ public class AdmobMethods : BasicAdNetwork {
 		Debug.Log(
 			"HandleRewardBasedVideoFailedToLoad event received with message: " + args.Message);
 
-		AdvertisementMgr.Instance.Schedule(10.0f, delegate { RequestRewardBasedVideo(); });
+		AdvertisementMgr.Instance.Schedule(RELOAD_AD_DELAY, delegate { RequestRewardBasedVideo(); });
 	}
 
 	public void HandleRewardBasedVideoOpened(object sender, System.EventArgs args)
