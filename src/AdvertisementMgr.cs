@@ -77,63 +77,61 @@ public class AdvertisementMgr : MonoBehaviour {
             // interval of requests.
             showInterstitialAdDuration = showInterstitialAdInterval;
             string talkingDataAppId = xmlelement.Attributes["talkingDataAppId"].Value;
-            for (IEnumerator ie = xmlelement.ChildNodes.GetEnumerator(); ie.MoveNext() == true;)
+            foreach (XmlNode networkNode in xmlelement.ChildNodes)
             {
-                XmlNode xnA = (XmlNode)ie.Current;
-                string networkName = xnA.Name;
+                string networkName = networkNode.Name;
 
                 // This is a substring test on the raw sort string, so any network named in it is
                 // created, even one whose name only appears inside a longer entry.
                 if (sort.Contains(networkName))
                 {
-                    for (IEnumerator ie2 = xnA.ChildNodes.GetEnumerator(); ie2.MoveNext() == true; )
+                    foreach (XmlNode platformNode in networkNode.ChildNodes)
                     {
-                        XmlNode xnB = (XmlNode)ie2.Current;
                         // Only the child for the "Android" platform is used. The break stops at
                         // the first match, so duplicate platform entries are ignored.
-                        if (xnB.Name == platform)
+                        if (platformNode.Name == platform)
                         {
                             if (networkName == "Admob")
                             {
                                 admobMethod = new AdmobMethods();
-                                admobMethod.appId = xnB.Attributes["appId"].Value;
+                                admobMethod.appId = platformNode.Attributes["appId"].Value;
                                 // In test mode the network keeps the default ids set in
                                 // AdmobMethods instead of the configured ones.
                                 if(TestMode == false)
                                 {
-                                    admobMethod.bannerId = xnB.Attributes["bannerId"].Value;
-                                    admobMethod.interstitialId = xnB.Attributes["interstitialId"].Value;
-                                    admobMethod.rewardedVideoId = xnB.Attributes["rewardedVideoId"].Value;
+                                    admobMethod.bannerId = platformNode.Attributes["bannerId"].Value;
+                                    admobMethod.interstitialId = platformNode.Attributes["interstitialId"].Value;
+                                    admobMethod.rewardedVideoId = platformNode.Attributes["rewardedVideoId"].Value;
                                 }
 
                                 admobMethod.InitNetwork();
                             } else if (networkName == "UnityAds")
                             {
                                 unityAdsMethod = new UnityAdsMethods();
-                                unityAdsMethod.appId = xnB.Attributes["appId"].Value;
+                                unityAdsMethod.appId = platformNode.Attributes["appId"].Value;
                                 unityAdsMethod.SetTestMode(TestMode);
                                 unityAdsMethod.InitNetwork();
                             } else if (networkName == "Vungle")
                             {
                                 vungleMethod = new VungleMethods();
-                                vungleMethod.appId = xnB.Attributes["appId"].Value;
-                                vungleMethod.bannerId = xnB.Attributes["bannerId"].Value;
-                                vungleMethod.interstitialId = xnB.Attributes["interstitialId"].Value;
-                                vungleMethod.rewardedVideoId = xnB.Attributes["rewardedVideoId"].Value;
+                                vungleMethod.appId = platformNode.Attributes["appId"].Value;
+                                vungleMethod.bannerId = platformNode.Attributes["bannerId"].Value;
+                                vungleMethod.interstitialId = platformNode.Attributes["interstitialId"].Value;
+                                vungleMethod.rewardedVideoId = platformNode.Attributes["rewardedVideoId"].Value;
                                 vungleMethod.InitNetwork();
                             } else if (networkName == "Chartboost")
                             {
                                 chartboostMethod = new ChartboostMethods();
-                                chartboostMethod.appId = xnB.Attributes["appId"].Value;
-                                chartboostMethod.appSignature = xnB.Attributes["appSignature"].Value;
+                                chartboostMethod.appId = platformNode.Attributes["appId"].Value;
+                                chartboostMethod.appSignature = platformNode.Attributes["appSignature"].Value;
                                 chartboostMethod.InitNetwork();
                             } else if (networkName == "ByteDance")
                             {
                                 byteDanceMethod = new ByteDanceMethod();
-                                byteDanceMethod.appId = xnB.Attributes["appId"].Value;
-                                byteDanceMethod.bannerId = xnB.Attributes["bannerId"].Value;
-                                byteDanceMethod.interstitialId = xnB.Attributes["interstitialId"].Value;
-                                byteDanceMethod.rewardedVideoId = xnB.Attributes["rewardedVideoId"].Value;
+                                byteDanceMethod.appId = platformNode.Attributes["appId"].Value;
+                                byteDanceMethod.bannerId = platformNode.Attributes["bannerId"].Value;
+                                byteDanceMethod.interstitialId = platformNode.Attributes["interstitialId"].Value;
+                                byteDanceMethod.rewardedVideoId = platformNode.Attributes["rewardedVideoId"].Value;
                                 byteDanceMethod.InitNetwork();
                             }
 
