@@ -381,15 +381,13 @@ public class AdvertisementMgr : MonoBehaviour {
 
 	public void HandleRewardBasedVideoRewarded() {
 		if (OnAdRewarded != null) {
-			System.EventArgs e = new System.EventArgs();
-			OnAdRewarded(this, e);
+			OnAdRewarded(this, new System.EventArgs());
 		}
 	}
 
 	public void HandleRewardBasedVideoClosed() {
 		if (OnAdClosed != null) {
-			System.EventArgs e = new System.EventArgs();
-			OnAdClosed(this, e);
+			OnAdClosed(this, new System.EventArgs());
 		}
 	}
 
