@@ -18,11 +18,11 @@ namespace WellaZo
             // Entries are added to the panel in heartPacks order.
             for (int i = 0; i < InAppPurchaser.Instance.heartPacks.Length; i++)
             {
-                var iter = InAppPurchaser.Instance.heartPacks[i];
+                var heartPack = InAppPurchaser.Instance.heartPacks[i];
                 GameObject o = GameObject.Instantiate(packPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                 Transform t = o.transform;
-                t.Find("Value").GetComponent<Text>().text = iter.value.ToString();
-                t.Find("PriceString").GetComponent<Text>().text = iter.priceString;
+                t.Find("Value").GetComponent<Text>().text = heartPack.value.ToString();
+                t.Find("PriceString").GetComponent<Text>().text = heartPack.priceString;
                 t.SetParent(productList, true);
                 // Parenting while keeping world position can give the entry a compensating scale
                 // under a scaled canvas, so the scale is reset to one.
